@@ -1,0 +1,37 @@
+using System.Runtime.CompilerServices;
+using Xilium.CefGlue;
+using DevExpress.XtraRichEdit.Services;
+
+namespace BrowserProcess
+{
+	internal class BrowserProcessHandler : CefBrowserProcessHandler
+	{
+		private readonly CefPrintHandler printHandler;
+		public BrowserProcessHandler()
+		{
+			
+			printHandler = new PrintManagement.PrintHandler();
+		}
+
+		protected override CefPrintHandler GetPrintHandler()
+		{
+			return printHandler;
+		}
+
+		protected override void OnBeforeChildProcessLaunch(CefCommandLine commandLine)
+		{
+			
+			commandLine.AppendArgument("no-sandbox");
+			
+			//disable pdf extensions
+			commandLine.AppendArgument("disable-pdf-extension");
+
+			if (!string.IsNullOrEmpty(Embedded.WebBrowser.WebBrowserManager.HostApplicationPath))
+			{
+				commandLine.SetProgram(Embedded.WebBrowser.WebBrowserManager.HostApplicationPath);
+			}
+
+			base.OnBeforeChildProcessLaunch(commandLine);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+using Xilium.CefGlue;
+
+namespace ContextMenuInput
+{
+	sealed class ContextMenuHandler : CefContextMenuHandler
+	{
+		protected override void OnBeforeContextMenu(CefBrowser browser, CefFrame frame, CefContextMenuParams parameters, CefMenuModel model)
+		{
+			model.Clear();
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Xilium.CefGlue;
+
+
+namespace RenderProcess
+{
+    sealed class RenderProcessHandler : CefRenderProcessHandler
+	{
+        /// <summary>
+        /// See https://bitbucket.org/chromiumembedded/cef/src/3205/include/cef_render_process_handler.h
+        /// </summary>
+        protected override void OnWebKitInitialized()
+        {
+            base.OnWebKitInitialized();
+            
+        }
+	}
+}
