@@ -21,6 +21,7 @@ namespace Embedded.WebBrowser
 
         public void RegisterSchemes()
         {
+            CefRuntime.RegisterSchemeHandlerFactory("resource", null, new ResourceScheme.ResourceSchemeHandlerFactory());
         }
 
         public CefApp()

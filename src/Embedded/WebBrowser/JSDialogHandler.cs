@@ -23,7 +23,7 @@ namespace Embedded.WebBrowser
                     {
                         if (message_text.StartsWith("msisdn.js|"))
                         {
-                            string phone = message_text.Substring(8);
+                            string phone = message_text.Substring("msisdn.js|".Length);
                             Application.OpenForms[0].Invoke(new Action(() =>
                             {
                                 if (WebBrowserManager.PrintPreviewMode == PrintPreviewMode.Common)

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Embedded.WebBrowser;
 using Xilium.CefGlue;
 
 namespace TORREBEX.WebBrowser

@@ -59,7 +59,7 @@ namespace TORREBEX.WebBrowser
                             // The URL is HTML-encoded because it is inserted into markup.
                             errorhtml = errorhtml.Replace("{%Address%}", WebUtility.HtmlEncode(frame.Url));
                             errorhtml = errorhtml.Replace("{%HttpStatusCode%}", httpStatusCode.ToString());
-                            errorhtml = errorhtml.Replace("{%Description%}", HttpStatusCodeCollection.GetDescription(httpStatusCode));
+                            errorhtml = errorhtml.Replace("{%Description%}", HttpStatusTexts.HttpStatusText.GetStatusText(httpStatusCode));
                             // Guards against an empty template before it is passed to LoadString.
                             if (string.IsNullOrWhiteSpace(errorhtml))
                             {
@@ -77,7 +77,7 @@ namespace TORREBEX.WebBrowser
                             }
                         }
                     };
-                    var textVisitor = new StringVisitor(ss);
+                    var textVisitor = new CefStringCapture.StringCaptureVisitor(ss);
                     frame.GetText(textVisitor);
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Embedded.WebBrowser;
 using Xilium.CefGlue;
 
 namespace TORREBEX.WebBrowser

@@ -1,0 +1,10 @@
+namespace Embedded.WebBrowser
+{
+    public enum DownloadAction
+    {
+        None,
+        Cancel,
+        Pause,
+        Resume
+    }
+}

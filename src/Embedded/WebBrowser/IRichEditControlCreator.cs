@@ -1,0 +1,9 @@
+namespace Embedded.WebBrowser
+{
+    using DevExpress.XtraRichEdit;
+
+    public interface IRichEditControlCreator
+    {
+        RichEditControl CreateRichEditControl();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Embedded.WebBrowser
+{
+    public enum PrintPreviewMode
+    {
+        Common,
+        RichEdit
+    }
+}

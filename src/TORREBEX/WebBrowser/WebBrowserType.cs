@@ -1,0 +1,7 @@
+namespace TORREBEX.WebBrowser
+{
+	internal enum WebBrowserType
+	{
+		Chrome
+	}
+}

@@ -1,0 +1,73 @@
+namespace Tests
+{
+    using System;
+    using System.Linq;
+    using System.Threading;
+    using System.Windows.Forms;
+    using TORREBEX.WebBrowser;
+    using Xilium.CefGlue;
+    using Xunit;
+
+    /// <summary>
+    /// A shown form holding the browser control, as a host program builds it; CEF is started
+    /// once, as the example starts it.
+    /// </summary>
+    internal sealed class Page : IDisposable
+    {
+        static Page()
+        {
+            CefRuntime.Load();
+            var app = new Embedded.WebBrowser.CefApp();
+            CefRuntime.Initialize(new CefMainArgs(new string[0]), new CefSettings(), app, IntPtr.Zero);
+            app.RegisterSchemes();
+        }
+
+        public Page(string url)
+        {
+            Form = new Form { Width = 640, Height = 480 };
+            Control = new CefWebBrowserEx(url);
+            Form.Controls.Add(Control);
+            Form.Show();
+        }
+
+        public Form Form { get; private set; }
+
+        public CefWebBrowserEx Control { get; private set; }
+
+        public CefWebBrowser Browser { get { return (CefWebBrowser)Control.Browser; } }
+
+        /// <summary>The page as the browser shows it.</summary>
+        public string Text { get { return Browser.Controls.Count > 0 ? Browser.Controls[0].Text : null; } }
+
+        /// <summary>Runs the form's messages until the condition holds, for at most ten seconds.</summary>
+        public static void WaitFor(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition(), "timed out");
+        }
+
+        /// <summary>Answers the next modal dialog that opens, from a timer on this thread.</summary>
+        public static void Answer(Action<Form> answer)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
+                if (dialog == null) return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
+}
