@@ -16,6 +16,12 @@ namespace Tests
     {
         static Page()
         {
+            StartCef();
+        }
+
+        /// <summary>Starts CEF as the example does.</summary>
+        public static void StartCef()
+        {
             CefRuntime.Load();
             var app = new Embedded.WebBrowser.CefApp();
             CefRuntime.Initialize(new CefMainArgs(new string[0]), new CefSettings(), app, IntPtr.Zero);
