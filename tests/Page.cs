@@ -1,7 +1,9 @@
 namespace Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
+    using System.Reflection;
     using System.Threading;
     using System.Windows.Forms;
     using TORREBEX.WebBrowser;
@@ -57,18 +59,30 @@ namespace Tests
             Assert.True(condition(), "timed out");
         }
 
-        /// <summary>Answers the next modal dialog that opens, from a timer on this thread.</summary>
-        public static void Answer(Action<Form> answer)
+        /// <summary>Answers each modal dialog that opens, from a timer on this thread, until disposed.</summary>
+        public static IDisposable AnswerDialogs(Action<Form> answer)
         {
+            var answered = new HashSet<Form>();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                answer(dialog);
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal && form.Visible);
+                if (dialog != null && answered.Add(dialog)) answer(dialog);
             };
             timer.Start();
+            return timer;
+        }
+
+        public static void Click(Form dialog, string button)
+        {
+            dialog.Controls.OfType<Button>().First(control => control.Text == button).PerformClick();
+        }
+
+        /// <summary>Hands a window message to the control as its window procedure gets it.</summary>
+        public static void Send(Control control, int message, int wParam)
+        {
+            var arguments = new object[] { Message.Create(control.Handle, message, (IntPtr)wParam, IntPtr.Zero) };
+            typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, arguments);
         }
 
         public void Dispose()

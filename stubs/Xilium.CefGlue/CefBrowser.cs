@@ -57,7 +57,7 @@ namespace Xilium.CefGlue
             this.parent = parent;
             host = new CefBrowserHost(this);
             mainFrame = new CefFrame(this);
-            View = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, ContextMenuStrip = new ContextMenuStrip() };
+            View = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, ContextMenu = null, ContextMenuStrip = new ContextMenuStrip() };
             View.KeyDown += (sender, e) =>
             {
                 if (SendKey(CefKeyEventType.RawKeyDown, (int)e.KeyCode, e.Modifiers)) e.SuppressKeyPress = e.Handled = true;
