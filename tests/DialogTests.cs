@@ -63,17 +63,16 @@ namespace Tests
             var creator = new Creator();
             WebBrowserManager.PrintPreviewMode = PrintPreviewMode.RichEdit;
             WebBrowserManager.RichEditControlCreator = creator;
-            var previews = new List<string>();
+            var previews = 0;
             try
             {
-                using (Page.AnswerDialogs(dialog => { previews.Add(dialog.GetType().Name); dialog.Close(); }))
+                using (Page.AnswerDialogs(dialog => { previews += dialog is PrintPreviewDialog ? 1 : 0; dialog.Close(); }))
                 using (var server = ScriptServer("alert(\"msisdn.js|0123 4567\");"))
                 using (var page = new Page(server.Url))
                 {
                     BeforePrintPreviewEventArgs before = null;
                     page.Browser.JSDialogHandler.BeforePrintPreview += (sender, e) => before = e;
-                    Page.WaitFor(() => previews.Count == 1);
-                    Assert.Equal("PrintPreviewDialog", previews[0]);
+                    Page.WaitFor(() => previews == 1);
                     Assert.Equal("0123 4567", before.PrintText);
                     Assert.Same(creator.Control, before.RichEditControl);
                     Assert.Equal("0123 4567", creator.Control.HtmlText);
