@@ -47,9 +47,7 @@ namespace Xilium.CefGlue
 
     public sealed class CefMainArgs
     {
-        public CefMainArgs(string[] args) { Args = args; }
-
-        public string[] Args { get; private set; }
+        public CefMainArgs(string[] args) { }
     }
 
     public sealed class CefSettings { }
@@ -186,16 +184,10 @@ namespace Xilium.CefGlue
         public void Cancel() { Allowed = false; }
     }
 
+    /// <summary>The stand-in runs no script, so the answer has nowhere to go.</summary>
     public sealed class CefJSDialogCallback
     {
-        internal bool? Success;
-        internal string UserInput;
-
-        public void Continue(bool success, string userInput)
-        {
-            Success = success;
-            UserInput = userInput;
-        }
+        public void Continue(bool success, string userInput) { }
     }
 
     public sealed class CefFileDialogCallback
