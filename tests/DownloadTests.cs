@@ -56,6 +56,24 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelingTheSaveDialogAsksNoMoreAndSavesNothing()
+        {
+            var dialogs = 0;
+            using (Page.AnswerDialogs(dialog => { dialogs++; Page.Click(dialog, "Cancel"); }))
+            using (var server = AttachmentServer())
+            using (var page = new Page(server.Url))
+            {
+                var updated = false;
+                page.Browser.DownloadUpdated += (sender, e) => updated = true;
+                Page.WaitFor(() => dialogs == 1);
+                var end = DateTime.Now.AddSeconds(1);
+                Page.WaitFor(() => DateTime.Now > end);
+                Assert.Equal(1, dialogs);
+                Assert.False(updated);
+            }
+        }
+
+        [Fact]
         public void DownloadActionsPauseResumeAndCancel()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bin");

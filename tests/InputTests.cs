@@ -30,7 +30,7 @@ namespace Tests
                 Page.Send(view, WM_KEYDOWN, (int)Keys.A);
                 Page.Send(view, WM_CHAR, 'a');
                 Page.Send(view, WM_KEYUP, (int)Keys.A);
-                Assert.Equal(new[] { "down A", "up A", "press A" }, keys);
+                Assert.Equal(new[] { "down A", "press a", "up A" }, keys);
             }
         }
 

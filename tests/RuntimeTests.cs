@@ -25,7 +25,7 @@ namespace Tests
                 using (var server = new Server(context => Server.Send(context, 200, "<p>hello</p>")))
                 using (var page = new Page(server.Url))
                 {
-                    Assert.Contains("/opt/host/Host.exe --type=renderer no-sandbox disable-pdf-extension", error.ToString().Split('\n'));
+                    Assert.Contains("/opt/host/Host.exe --type=renderer --no-sandbox --disable-pdf-extension", error.ToString().Split('\n'));
                 }
             }
             finally

@@ -37,12 +37,11 @@ namespace BrowserKeyInput {
                     modifiers = GetModifierKeys(keyEvent);
                     args = new KeyEventArgs((Keys)(keyEvent.WindowsKeyCode | (int)modifiers));
                     OnKeyUp(browser, args);
-                    // The key press is raised after key up and is built from the virtual key code,
-                    // not from a character event. So the 'A' key gives 65, 'A', whether or not
-                    // shift is held.
-                    OnKeyPress(browser, new KeyPressEventArgs((Char)keyEvent.WindowsKeyCode));
                     break;
-                // Char events are ignored so that each key raises only one key press.
+                // The key press is built from the character event, so Shift and the layout count.
+                case CefKeyEventType.Char:
+                    OnKeyPress(browser, new KeyPressEventArgs(keyEvent.Character));
+                    break;
                 default:
                     break;
             }

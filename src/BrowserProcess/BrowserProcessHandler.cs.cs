@@ -21,10 +21,10 @@ namespace BrowserProcess
 		protected override void OnBeforeChildProcessLaunch(CefCommandLine commandLine)
 		{
 			
-			commandLine.AppendArgument("no-sandbox");
+			commandLine.AppendSwitch("no-sandbox");
 			
 			//disable pdf extensions
-			commandLine.AppendArgument("disable-pdf-extension");
+			commandLine.AppendSwitch("disable-pdf-extension");
 
 			if (!string.IsNullOrEmpty(Embedded.WebBrowser.WebBrowserManager.HostApplicationPath))
 			{

@@ -13,9 +13,9 @@ namespace CA8GBM0uAvB8IYfc69
     internal class FileDialogHandler : CefDialogHandler
     {
         /// <summary>
-        /// Save mode shows a SaveFileDialog and every other mode an OpenFileDialog. Returns true
-        /// only when the user confirms, after Continue; on cancel it calls Cancel and returns
-        /// false.
+        /// Save mode shows a SaveFileDialog and every other mode an OpenFileDialog. It calls
+        /// Continue when the user confirms and Cancel when not, and returns true either way, so
+        /// the browser shows no dialog of its own.
         /// </summary>
         protected override bool OnFileDialog(CefBrowser browser, CefFileDialogMode mode, String title, String defaultFilePath,
 					             String[] acceptFilters, Int32 selectedAcceptFilter,
@@ -77,7 +77,7 @@ namespace CA8GBM0uAvB8IYfc69
                 }
 
                 callback.Cancel();
-                return false;
+                return true;
             }
             else
             {
@@ -110,7 +110,7 @@ namespace CA8GBM0uAvB8IYfc69
                 }
 
                 callback.Cancel();
-                return false;
+                return true;
             }
         }
 
@@ -128,10 +128,12 @@ namespace CA8GBM0uAvB8IYfc69
                 if (typeKey != null)
                 {
                     var progId = (String)typeKey.GetValue(null);
+                    typeKey.Close();
                     var progIdKey = Registry.ClassesRoot.OpenSubKey(progId);
                     if (progIdKey != null)
                     {
                         description = (string)progIdKey.GetValue(null);
+                        progIdKey.Close();
                     }
                 }
             }

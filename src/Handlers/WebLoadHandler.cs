@@ -176,11 +176,10 @@ namespace Handlers
 				frame.GetText( visitor );
 			}
 
-			// A handler removed on another thread after this check can still be called once; the
-			// field is read twice.
-			if( null != this.loadEnd )
+			var loadEndHandler = this.loadEnd;
+			if( null != loadEndHandler )
 			{
-				this.loadEnd( this, new LoadEndEventArgs( httpStatusCode ) );
+				loadEndHandler( this, new LoadEndEventArgs( httpStatusCode ) );
 			}
 
 			base.OnLoadEnd( browser, frame, httpStatusCode );
@@ -194,9 +193,10 @@ namespace Handlers
 		/// </summary>
 		protected override void OnLoadingStateChange( CefBrowser browser, bool isLoading, bool canGoBack, bool canGoForward )
 		{
-			if( null != this.loadingStateChange )
+			var loadingStateChangeHandler = this.loadingStateChange;
+			if( null != loadingStateChangeHandler )
 			{
-				loadingStateChange( this, new BrowserStateChangeEventArgs( browser, isLoading, canGoBack, canGoForward ) );
+				loadingStateChangeHandler( this, new BrowserStateChangeEventArgs( browser, isLoading, canGoBack, canGoForward ) );
 			}
 
 			base.OnLoadingStateChange( browser, isLoading, canGoBack, canGoForward );

@@ -121,6 +121,7 @@ namespace Xilium.CefGlue
             if ((modifiers & Keys.Control) != 0) flags |= CefEventFlags.ControlDown;
             if ((modifiers & Keys.Alt) != 0) flags |= CefEventFlags.AltDown;
             var keyEvent = new CefKeyEvent { EventType = type, WindowsKeyCode = windowsKeyCode, Modifiers = flags };
+            if (type == CefKeyEventType.Char) keyEvent.Character = (char)windowsKeyCode;
             bool isKeyboardShortcut;
             return keyboardHandler.OnPreKeyEvent(this, keyEvent, IntPtr.Zero, out isKeyboardShortcut)
                 || keyboardHandler.OnKeyEvent(this, keyEvent, IntPtr.Zero);

@@ -1,6 +1,7 @@
 // Stand-in for CEF's download manager: asks the download handler, gets the path from the dialog
-// handler when a dialog is asked for, then writes the body in parts on the browser's thread,
-// with an update after each part, until it is complete or cancelled.
+// handler when a dialog is asked for (or from its own dialog when that handler returns false),
+// then writes the body in parts on the browser's thread, with an update after each part, until
+// it is complete or cancelled.
 namespace Xilium.CefGlue
 {
     using System;
@@ -25,7 +26,14 @@ namespace Xilium.CefGlue
             if (beforeCallback.Continued && beforeCallback.ShowDialog && dialogHandler != null)
             {
                 var fileCallback = new CefFileDialogCallback();
-                dialogHandler.OnFileDialog(browser, CefFileDialogMode.Save, null, path, new string[0], 0, fileCallback);
+                if (!dialogHandler.OnFileDialog(browser, CefFileDialogMode.Save, null, path, new string[0], 0, fileCallback))
+                {
+                    // A handler that returns false leaves the dialog to the browser, which shows its own.
+                    using (var dialog = new SaveFileDialog { FileName = Path.GetFileName(path) })
+                    {
+                        fileCallback.Continue(0, dialog.ShowDialog() == DialogResult.OK ? dialog.FileNames : null);
+                    }
+                }
                 path = fileCallback.FilePaths != null && fileCallback.FilePaths.Length > 0 ? fileCallback.FilePaths[0] : null;
             }
             if (!beforeCallback.Continued || path == null)

@@ -76,7 +76,7 @@ namespace Xilium.CefGlue
 
         public void SetProgram(string program) { this.program = program; }
 
-        public void AppendArgument(string value) { arguments += " " + value; }
+        public void AppendSwitch(string name) { arguments += " --" + name; }
 
         public override string ToString() { return program + arguments; }
     }
@@ -85,6 +85,7 @@ namespace Xilium.CefGlue
     {
         public CefKeyEventType EventType { get; set; }
         public int WindowsKeyCode { get; set; }
+        public char Character { get; set; }
         public CefEventFlags Modifiers { get; set; }
         public bool FocusOnEditableField { get; set; }
     }

@@ -91,7 +91,7 @@ namespace Embedded.WebBrowser
 
         private void ShowWebBrowserPrintPreview(Form openForm, string printText)
         {
-                var fileName = System.IO.Path.GetTempFileName() + ".txt";
+                var fileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName() + ".txt");
                 File.WriteAllText(fileName, printText, System.Text.Encoding.UTF8);
                 WebBrowser tempPrinter = new WebBrowser();
 

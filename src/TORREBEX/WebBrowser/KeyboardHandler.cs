@@ -18,7 +18,8 @@ namespace TORREBEX.WebBrowser
         {
             switch (keyEvent.EventType)
             {
-                // Only RawKeyDown and KeyUp are forwarded; CEF's Char events are ignored.
+                // RawKeyDown and KeyUp raise KeyDown and KeyUp; CEF's Char events raise KeyPress with
+                // the character they carry.
                 case CefKeyEventType.RawKeyDown:
                     {
                         var modifier = GetModifier(keyEvent);
@@ -31,10 +32,10 @@ namespace TORREBEX.WebBrowser
                         var modifier = GetModifier(keyEvent);
                         var args = new KeyEventArgs((Keys)keyEvent.WindowsKeyCode | modifier);
                         OnKeyUp(browser, args);
-                        // KeyPress is raised on key up and casts the virtual key code to char. For
-                        // letter keys that gives the upper-case letter, whatever the Shift state.
-                        OnKeyPress(browser, new KeyPressEventArgs((char)keyEvent.WindowsKeyCode));
                     }
+                    break;
+                case CefKeyEventType.Char:
+                    OnKeyPress(browser, new KeyPressEventArgs(keyEvent.Character));
                     break;
             }
             // Raising the events never consumes the key; the base result decides.
