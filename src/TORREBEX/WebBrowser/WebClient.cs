@@ -1,9 +1,9 @@
 using BrowserKeyInput;
-using CA8GBM0uAvB8IYfc69;
 using ContextMenuInput;
 using DownloadManagement;
 using DragInput;
 using Embedded.WebBrowser;
+using FileDialogs;
 using Handlers;
 using Xilium.CefGlue;
 

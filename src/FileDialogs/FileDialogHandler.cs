@@ -1,4 +1,4 @@
-namespace CA8GBM0uAvB8IYfc69
+namespace FileDialogs
 {
     using System;
     using System.Collections.Generic;
