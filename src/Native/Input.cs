@@ -19,7 +19,7 @@ namespace Native
         /// Writes the page setup that the WebBrowser print preview reads: whether backgrounds are
         /// printed, and the header and footer.
         /// </summary>
-        public static void xlwpzVASKh(bool printBackground, string header, string footer)
+        public static void WritePageSetup(bool printBackground, string header, string footer)
         {
             using (var pageSetup = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\PageSetup"))
             {

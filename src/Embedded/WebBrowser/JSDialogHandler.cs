@@ -144,7 +144,7 @@ namespace Embedded.WebBrowser
 
         private void OnPrintDocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
-            Native.Input.xlwpzVASKh(true, "", "");
+            Native.Input.WritePageSetup(true, "", "");
 
             var browser = sender as WebBrowser;
             if (browser != null)
