@@ -28,16 +28,16 @@ namespace CefCookies
         public bool IsVisitComplete() => 
             this.visitComplete;
 
-        private void SetVisitComplete(bool e)
+        private void SetVisitComplete(bool complete)
         {
-            this.visitComplete = e;
+            this.visitComplete = complete;
         }
 
-        protected override bool Visit(CefCookie cefNetCookie, int count, int total, out bool delete)
+        protected override bool Visit(CefCookie cefCookie, int count, int total, out bool delete)
         {
             delete = false;
             this.SetVisitComplete(false);
-            this.cookies.Add(cefNetCookie.ToCookie());
+            this.cookies.Add(cefCookie.ToCookie());
             // count is zero-based, so the visit whose count is total minus one is the last; only
             // then is completion set.
             if ((count + 1) >= total)
@@ -58,11 +58,11 @@ namespace CefCookies
             }
         }
 
-        public void Delay(int e)
+        public void Delay(int milliseconds)
         {
-            // Sleeps in 20 ms steps, so e of 50 gives two steps (40 ms) and anything under 20
+            // Sleeps in 20 ms steps, so 50 gives two steps (40 ms) and anything under 20
             // gives none.
-            int remaining = e / 20;
+            int remaining = milliseconds / 20;
             while (remaining-- > 0)
             {
                 Thread.Sleep(20);

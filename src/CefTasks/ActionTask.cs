@@ -16,16 +16,16 @@ namespace CefTasks
             this.IsDone = false;
         }
 
-        public ActionTask(Action e)
+        public ActionTask(Action action)
         {
             this.IsDone = false;
-            this.callback = e;
+            this.callback = action;
         }
 
-        public ActionTask(Func<bool> e)
+        public ActionTask(Func<bool> function)
         {
             this.IsDone = false;
-            this.callback = e;
+            this.callback = function;
         }
 
         public void WaitForCompletion()

@@ -7,9 +7,9 @@ namespace Embedded.WebBrowser
         /// <summary>
         /// Copies each field one-to-one from the browser cookie into the app's own Cookie.
         /// </summary>
-        internal static Cookie ToCookie(this CefCookie e)
+        internal static Cookie ToCookie(this CefCookie cookie)
         {
-            return new Cookie { Name = e.Name, Value = e.Value, Domain = e.Domain, Path = e.Path, Secure = e.Secure, HttpOnly = e.HttpOnly, Creation = e.Creation, LastAccess = e.LastAccess, Expires = e.Expires };
+            return new Cookie { Name = cookie.Name, Value = cookie.Value, Domain = cookie.Domain, Path = cookie.Path, Secure = cookie.Secure, HttpOnly = cookie.HttpOnly, Creation = cookie.Creation, LastAccess = cookie.LastAccess, Expires = cookie.Expires };
         }
     }
 }

@@ -43,10 +43,10 @@ namespace Embedded.WebBrowser
                         }
                         else if (message_text.StartsWith("js|"))
                         {
-                            var tmp = message_text.Split('|');
-                            if (tmp.Length > 1)
+                            var parts = message_text.Split('|');
+                            if (parts.Length > 1)
                             {
-                                this.OnJsRunResultReceived(this, new JsRunResultReceiveEventArgs(tmp[1]));
+                                this.OnJsRunResultReceived(this, new JsRunResultReceiveEventArgs(parts[1]));
                             }
                             suppress_message = true;
                             return false;

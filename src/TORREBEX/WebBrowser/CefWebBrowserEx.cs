@@ -62,13 +62,13 @@ namespace TORREBEX.WebBrowser
 			this.Controls.Clear();
 			if( this.webBrowserType == WebBrowserType.Chrome )
 			{
-				CefWebBrowser bs = new CefWebBrowser();
+				CefWebBrowser browser = new CefWebBrowser();
 				//传递参数
-				bs.StartUrl = this.StartUrl;
-				bs.Dock = System.Windows.Forms.DockStyle.Fill;
-				this.Controls.Add( bs );
-				this.webbrowser = bs;
-				chromebrowser = bs;
+				browser.StartUrl = this.StartUrl;
+				browser.Dock = System.Windows.Forms.DockStyle.Fill;
+				this.Controls.Add( browser );
+				this.webbrowser = browser;
+				chromebrowser = browser;
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace TORREBEX.WebBrowser
                 {
                     // Runs when CEF hands back the frame text, after OnLoadEnd has already
                     // returned.
-                    Action<string> ss = s =>
+                    Action<string> showErrorPage = s =>
                     {
                         // Empty text means nothing rendered. A non-empty server page is replaced
                         // only when IgnoreServerErrorPage is set and the text lacks the marker
@@ -77,7 +77,7 @@ namespace TORREBEX.WebBrowser
                             }
                         }
                     };
-                    var textVisitor = new CefStringCapture.StringCaptureVisitor(ss);
+                    var textVisitor = new CefStringCapture.StringCaptureVisitor(showErrorPage);
                     frame.GetText(textVisitor);
                 }
             }
