@@ -58,10 +58,10 @@ namespace BrowserKeyInput {
         }
         protected override bool OnPreKeyEvent(CefBrowser browser, CefKeyEvent keyEvent, IntPtr osEvent, out bool isKeyboardShortcut) {
             if (!keyEvent.FocusOnEditableField && !Embedded.WebBrowser.WebBrowserManager.BackspaceNavigation) {
-                // Key code 8 is backspace. Returning true consumes it before the browser sees it,
-                // so it cannot navigate back. This happens only when the focus is outside an
+                // Returning true consumes backspace before the browser sees it, so it cannot
+                // navigate back. This happens only when the focus is outside an
                 // editable field and backspace navigation is turned off.
-                if (keyEvent.WindowsKeyCode == 8) {
+                if (keyEvent.WindowsKeyCode == (int)Keys.Back) {
                     isKeyboardShortcut = false;
                     return true;
                 }
