@@ -1,6 +1,4 @@
-using System.Runtime.CompilerServices;
 using Xilium.CefGlue;
-using DevExpress.XtraRichEdit.Services;
 
 namespace BrowserProcess
 {

@@ -3,7 +3,6 @@ namespace FileDialogs
     using System;
     using System.Collections.Generic;
     using System.IO;
-    using System.Linq;
     using System.Windows.Forms;
     using Embedded.WebBrowser;
     using Localization;

@@ -22,9 +22,3 @@ namespace DevExpress.XtraRichEdit
         }
     }
 }
-
-// Declared so that a first-commit file's using of this namespace resolves.
-namespace DevExpress.XtraRichEdit.Services
-{
-    internal static class NamespaceAnchor { }
-}

@@ -1,6 +1,5 @@
 using System;
 using Xilium.CefGlue;
-using System.Windows.Forms;
 using System.Reflection;
 using System.IO;
 using System.Text;
