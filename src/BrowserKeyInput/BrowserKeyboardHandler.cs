@@ -59,8 +59,8 @@ namespace BrowserKeyInput {
         protected override bool OnPreKeyEvent(CefBrowser browser, CefKeyEvent keyEvent, IntPtr osEvent, out bool isKeyboardShortcut) {
             if (!keyEvent.FocusOnEditableField && !Embedded.WebBrowser.WebBrowserManager.BackspaceNavigation) {
                 // Returning true consumes backspace before the browser sees it, so it cannot
-                // navigate back. This happens only when the focus is outside an
-                // editable field and backspace navigation is turned off.
+                // navigate back. This happens only when the focus is outside an editable field
+                // and backspace navigation is turned off.
                 if (keyEvent.WindowsKeyCode == (int)Keys.Back) {
                     isKeyboardShortcut = false;
                     return true;
